@@ -409,8 +409,10 @@ namespace DatabaseConfigTool
             try
             {
                 reader = command.ExecuteReader();
-                bindingsource.DataSource = reader;
-                if (reader.HasRows)
+                DataTable table = new DataTable();
+                table.Load(reader);
+                bindingsource.DataSource = table;
+                if (table.Rows.Count > 0)
                 {
                     Gamelist.ValueMember = "name";
                     Gamelist.DisplayMember = "name";
@@ -437,8 +439,10 @@ namespace DatabaseConfigTool
             try
             {
                 reader = command.ExecuteReader();
-                bindingsource.DataSource = reader;
-                if (reader.HasRows)
+                DataTable table = new DataTable();
+                table.Load(reader);
+                bindingsource.DataSource = table;
+                if (table.Rows.Count > 0)
                 {
                     GameCheckList.ValueMember = "name";
                     GameCheckList.DisplayMember = "name";
@@ -549,7 +553,9 @@ namespace DatabaseConfigTool
                 BindingSource bindingsource = new BindingSource();
                 command = new SqlCommand("SELECT UID,Name,ServerType,OutIP,Port1 as Port FROM LServerList WHERE ServerType = 3", Connect);
                 reader = command.ExecuteReader();
-                bindingsource.DataSource = reader;
+                DataTable table = new DataTable();
+                table.Load(reader);
+                bindingsource.DataSource = table;
                 dataGridView_License.DataSource = bindingsource;
             }
             catch (Exception Exception)
@@ -643,8 +649,8 @@ namespace DatabaseConfigTool
             scriptTable.Columns.Add("DBObject");
             scriptTable.Columns.Add("BLSFile");
             scriptTable.Columns.Add("IsValid");             //脚本是否有效，自动退出用
-            dataGridView_Script.DataSource = bdSource;
             bdSource.DataSource = scriptTable;
+            dataGridView_Script.DataSource = bdSource;
             dataGridView_Script.Columns["sqlScript"].Visible = false;   //隐藏内置的脚本
             dataGridView_Script.Columns["IsValid"].Visible = false;     //隐藏是否有效列
             dataGridView_Script.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
