@@ -416,6 +416,7 @@ namespace DatabaseConfigTool
                 {
                     Gamelist.ValueMember = "name";
                     Gamelist.DisplayMember = "name";
+                    Gamelist_SelectedValueChanged(Gamelist, EventArgs.Empty);
                 }
             }
             catch (Exception Exception)
