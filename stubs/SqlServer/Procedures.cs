@@ -11,7 +11,7 @@ namespace SqlServerStandIn
             if (spec.ExecutableEntity is ExecutableStringList sl) { Dynamic(string.Concat(sl.Strings.Select(x => Str(Eval(x)))), new Scope()); return; }
             var pe = (ExecutableProcedureReference)spec.ExecutableEntity;
             var name = pe.ProcedureReference.ProcedureReference.Name;
-            string proc = name.BaseIdentifier.Value.ToLowerInvariant(), db = name.DatabaseIdentifier?.Value.Trim('.');
+            string proc = name.BaseIdentifier.Value.ToLowerInvariant(), db = name.DatabaseIdentifier?.Value.Trim('.') is { Length: > 0 } d ? d : null;
             var ps = pe.Parameters;
             ExecuteParameter P(int i, string n) => ps.FirstOrDefault(x => x.Variable != null && VarName(x.Variable.Name) == n) ?? (i < ps.Count && ps[i].Variable == null ? ps[i] : null);
             object Arg(int i, string n) => P(i, n) is { } p ? Eval(p.ParameterValue) : null;
@@ -75,9 +75,9 @@ namespace SqlServerStandIn
                     case "sp_tablecollations_100":
                         {
                             string t = Str(Arg(0, "object"));
-                            var n = new TSql160Parser(true).ParseSchemaObjectName(new StringReader(t), out _);
+                            t = Unquote(t.Substring(t.LastIndexOf('.') + 1)).ToLowerInvariant();
                             using var c = Cmd("select attnum::int, coalesce(n.name, attname) from pg_attribute a join pg_class c on c.oid = a.attrelid left join ss.names n on n.sch = $2 and n.tbl = c.relname and n.lname = a.attname where attrelid = $1::regclass and attnum > 0 and not attisdropped order by attnum",
-                                new() { new() { Value = Q(Sch(db)) + "." + Q(n.BaseIdentifier.Value.ToLowerInvariant()) }, new() { Value = Sch(db) } });
+                                new() { new() { Value = Q(Sch(db)) + "." + Q(t) }, new() { Value = Sch(db) } });
                             var rows = new List<object[]>();
                             using (var r = c.ExecuteReader()) while (r.Read()) rows.Add(new object[] { r.GetInt32(0), r.GetString(1), null, null });
                             Result(new[] { Col("colid", SqlType.Int), Col("name", SqlType.NVarChar), Col("tds_collation", SqlType.VarBinary), Col("collation", SqlType.NVarChar) }, rows);

@@ -41,7 +41,7 @@ namespace SqlServerStandIn
             {
                 c.Open();
                 using var q = new NpgsqlCommand("select 1 from pg_database where datname = $1", c) { Parameters = { new() { Value = name } } };
-                if (q.ExecuteScalar() == null) new NpgsqlCommand("create database \"" + name.Replace("\"", "\"\"") + "\"", c).ExecuteNonQuery();
+                if (q.ExecuteScalar() == null) new NpgsqlCommand("create database " + Q(name) + " template template0 encoding 'UTF8' lc_collate 'C' lc_ctype 'C'", c).ExecuteNonQuery();
             }
             using var s = new StreamReader(typeof(Session).Assembly.GetManifestResourceStream("catalog.sql"));
             using var d = new NpgsqlConnection(pg);
@@ -114,7 +114,6 @@ namespace SqlServerStandIn
         NpgsqlCommand Cmd(string text, List<NpgsqlParameter> ps)
         {
             var c = new NpgsqlCommand(text, pg);
-            if (Environment.GetEnvironmentVariable("SSDEBUG") != null) Console.Error.WriteLine("PG: " + text);
             if (ps != null) foreach (var p in ps) c.Parameters.Add(p);
             return c;
         }
@@ -138,7 +137,7 @@ namespace SqlServerStandIn
             try { return f(); }
             catch (PostgresException e)
             {
-                string Name(string n) => n == null ? "" : written.TryGetValue(n, out var w) ? w : n;
+                string Name(string n) => n == null ? "" : written.TryGetValue(n, out var w) ? w : trancount == 0 && Sql("select name from ss.names where lname = $1 limit 1", n) is string o ? o : n;
                 string dbo = "dbo." + Name(e.TableName);
                 throw e.SqlState switch
                 {
@@ -255,7 +254,7 @@ namespace SqlServerStandIn
                 var need = cols.Where(x => x.table != 0 && !attrs.ContainsKey((x.table, x.att))).ToList();
                 if (need.Count > 0)
                 {
-                    using var c = Cmd(@"select a.attrelid, a.attnum, t.typname, a.atttypmod, a.attname::text, n.name
+                    using var c = Cmd(@"select a.attrelid, a.attnum, t.typname, a.atttypmod, a.attname::text, coalesce(n.name, case when s.nspname = 'ss' then a.attname::text end)
                         from pg_attribute a join pg_type t on t.oid = a.atttypid join pg_class c on c.oid = a.attrelid join pg_namespace s on s.oid = c.relnamespace
                         left join ss.names n on n.sch = s.nspname and n.tbl = c.relname and n.lname = a.attname
                         where (a.attrelid, a.attnum) in (select * from unnest($1::oid[], $2::int2[]))",
@@ -268,8 +267,9 @@ namespace SqlServerStandIn
                 {
                     var (name, typ, table, att) = cols[i];
                     int mod = -1;
-                    if (table != 0 && attrs.TryGetValue((table, att), out var a)) { typ = a.typ; mod = a.mod; if (a.att == name && a.name != null) name = a.name; }
-                    if (name == cols[i].name && written.TryGetValue(name, out var w)) name = w;
+                    bool named = false;
+                    if (table != 0 && attrs.TryGetValue((table, att), out var a)) { typ = a.typ; mod = a.mod; if (named = a.att == name && a.name != null) name = a.name; }
+                    if (!named && written.TryGetValue(name, out var w)) name = w;
                     var col = new ResultColumn { Name = name == "?column?" ? "" : name, Type = TypeOf(typ) };
                     if (col.Type == SqlType.Decimal)
                     {

@@ -18,7 +18,7 @@ namespace SqlServerStandIn
         static readonly HashSet<string> Catalog = new() { "objects", "sysobjects", "syscolumns", "types", "schemas", "extended_properties", "syscomments", "views", "tables", "check_constraints", "partitions", "databases" };
         static readonly Dictionary<string, string> Funcs = new()
         {
-            ["isnull"] = "coalesce", ["len"] = "length", ["replicate"] = "repeat", ["char"] = "chr", ["getdate"] = "ss.getdate",
+            ["isnull"] = "coalesce", ["len"] = "ss.len", ["replicate"] = "repeat", ["char"] = "chr", ["getdate"] = "ss.getdate",
             ["object_id"] = "ss.object_id", ["db_id"] = "ss.db_id", ["db_name"] = "ss.db_name"
         };
 
@@ -136,7 +136,10 @@ namespace SqlServerStandIn
         {
             readonly Session s;
             public Prep(Session s) => this.s = s;
-            public override void Visit(NamedTableReference n) => s.Put(n.SchemaObject, s.Table(n.SchemaObject));
+            readonly HashSet<string> ctes = new(StringComparer.OrdinalIgnoreCase);
+            public override void Visit(CommonTableExpression c) => ctes.Add(c.ExpressionName.Value);
+            public override void Visit(NamedTableReference n) => s.Put(n.SchemaObject, () => n.SchemaObject.Count == 1 && ctes.Contains(n.SchemaObject.BaseIdentifier.Value)
+                ? Q(n.SchemaObject.BaseIdentifier.Value.ToLowerInvariant()) : s.Table(n.SchemaObject));
             public override void Visit(SqlDataTypeReference d) => s.Put(d, MapType(d));
             public override void Visit(UserDataTypeReference d) => s.Put(d, MapType(d));
             public override void Visit(ConvertCall c) => s.Put(c, () => "cast(" + s.Emit(c.Parameter) + " as " + MapType(c.DataType) + ")");
@@ -156,7 +159,13 @@ namespace SqlServerStandIn
                     var ids = m.MultiPartIdentifier.Identifiers;
                     s.Put(m.FirstTokenIndex, f.FunctionName.LastTokenIndex, () => Q(s.Sch(ids.Count > 1 ? ids[ids.Count - 2].Value : null)) + "." + Q(n));
                 }
+                else if (n == "count") s.Put(f.FirstTokenIndex, f.LastTokenIndex, () => "cast(count" + s.Emit(s.Next(f.FunctionName.LastTokenIndex), f.LastTokenIndex) + " as integer)");
                 else s.Put(f.FunctionName, Funcs.GetValueOrDefault(n, n));
+            }
+            public override void Visit(BinaryExpression b)
+            {
+                if (b.BinaryExpressionType == BinaryExpressionType.Add && b.FirstExpression is StringLiteral a && b.SecondExpression is StringLiteral)
+                    s.Put(a, () => s.Tok(s.toks[a.FirstTokenIndex]) + "::text");
             }
             public override void Visit(ColumnDefinition c) { if (c.Collation != null) s.Put(s.Prev(c.Collation.FirstTokenIndex), c.Collation.LastTokenIndex, () => ""); }
             public override void Visit(UniqueConstraintDefinition u)

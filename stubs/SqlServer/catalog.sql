@@ -13,8 +13,12 @@ create table if not exists ss.names(sch text, tbl text, lname text, name text no
 create table if not exists ss.utypes(id serial, sch text, name citext, base int, primary key(sch, name));
 create table if not exists ss.xprops(sch text, class int, major_id int, minor_id int, name citext, value text);
 
+-- functions and views are made anew each start (cascade takes the views and the operator with them)
+do $$ declare r record; begin
+  for r in select oid::regprocedure p from pg_proc where pronamespace = 'ss'::regnamespace loop execute 'drop function ' || r.p || ' cascade'; end loop; end $$;
 create or replace function ss.tplus(text, text) returns text language sql immutable strict as $$ select $1 || $2 $$;
 do $$ begin create operator public.+ (leftarg = text, rightarg = text, function = ss.tplus); exception when duplicate_function then null; end $$;
+create or replace function ss.len(text) returns int language sql immutable as $$ select length(rtrim($1)) $$;
 create or replace function ss.getdate() returns timestamp(3) language sql stable as $$ select localtimestamp(3) $$;
 create or replace function ss.db() returns text language sql stable as $$ select current_setting('ss.db', true) $$;
 create or replace function ss.dbsch(n text) returns text language sql stable as $$ select sch from ss.dbs where name = n::citext $$;

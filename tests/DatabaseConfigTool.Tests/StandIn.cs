@@ -24,6 +24,7 @@ namespace DatabaseConfigTool.Tests
             process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" --port " + port
                 + " --pg \"Host=127.0.0.1;Port=5432;Username=sa;Password=Passw0rd;Database=" + Database + "\"")
                 { UseShellExecute = false, RedirectStandardOutput = true });
+            process.BeginOutputReadLine();
             for (var until = DateTime.Now.AddMinutes(1); ; Thread.Sleep(200))
             {
                 try { using (new TcpClient("127.0.0.1", port)) break; }
@@ -54,7 +55,7 @@ namespace DatabaseConfigTool.Tests
         {
             if (!process.HasExited) process.Kill();
             process.WaitForExit(5000);
-            var drop = new ProcessStartInfo("psql", "-h 127.0.0.1 -U sa -d postgres -c \"drop database if exists " + Database + "\"")
+            var drop = new ProcessStartInfo("psql", "-h 127.0.0.1 -U sa -d postgres -c \"drop database if exists " + Database + " with (force)\"")
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             drop.EnvironmentVariables["PGPASSWORD"] = "Passw0rd";
             Process.Start(drop).WaitForExit(10000);
