@@ -491,7 +491,7 @@ group by UserUID'
         public void Public_ToolStripStatusLabelVisibleChanged(object sender, EventArgs e)
         {
             ToolStripStatusLabel lable = (ToolStripStatusLabel)sender;
-            if (lable.Visible)
+            if (lable.Available)
             {
                 lable.Tag = DateTime.Now.AddSeconds(ShowTimes).ToString();
                 SetLog(lable.Text);

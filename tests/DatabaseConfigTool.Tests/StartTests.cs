@@ -35,13 +35,16 @@ namespace DatabaseConfigTool.Tests
         [Fact]
         public void MessagesLandInTheLogAndClearLogEmptiesIt()
         {
-            using (var d = FormDriver.Start(null))
+            using (var s = new StandIn())
+            using (var d = s.Start())
             {
-                var port = d.Get<TextBox>("t_LicensePort1");
-                d.Do(() => { FormDriver.Show(port); port.Text = "x"; });
+                var no = d.Get<MaskedTextBox>("m_GameNo");
+                d.Do(() => { FormDriver.Show(no); no.Text = "x"; });
                 Assert.Equal("Invalid data", d.CloseBox());
                 Assert.Null(d.Box());
                 Assert.Contains("Invalid data", d.Invoke(() => d.Get<TextBox>("t_log").Text));
+                System.Threading.Thread.Sleep(1500);
+                Assert.True(d.Invoke(() => d.Get<ToolStripStatusLabel>("InvalidDataStatus").Visible));
                 d.Click("clearLogToolStripMenuItem");
                 Assert.Equal("", d.Invoke(() => d.Get<TextBox>("t_log").Text));
             }
