@@ -20,8 +20,7 @@ namespace DatabaseConfigTool.Tests
                 Assert.Equal(s.Server, d.Invoke(() => d.Get<TreeView>("treeView1").Nodes[0].Text));
                 Assert.Contains("C:", d.Invoke(() => d.Get<TreeView>("dbPath").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
 
-                d.Invoke(() => d.AnswerLogin(FormDriver.Login, FormDriver.Password, s.Server));
-                d.Click("openDatabaseToolStripMenuItem");
+                s.Reopen(d);
                 Assert.Null(d.Box());
                 Assert.True(d.Invoke(() => d.Form.Connect.State == System.Data.ConnectionState.Open));
                 Assert.True(d.Invoke(() => d.Get<ToolStripStatusLabel>("ConnectStatus").Visible));

@@ -20,7 +20,7 @@ namespace DatabaseConfigTool.Tests
         /// <summary>Types into a box as a user does: its tab shown, the box focused.</summary>
         internal static void Type(FormDriver d, string box, string text)
         {
-            var t = d.Get<TextBox>(box);
+            var t = d.Get<Control>(box);
             d.Do(() => { FormDriver.Show(t); t.Focus(); t.Text = text; });
         }
 

@@ -200,8 +200,7 @@ namespace DatabaseConfigTool.Tests
 
                     Type(d, "t_LicenseIP1", "10.9.9.9");
                     Type(d, "t_LicenseIP2", "10.9.9.8");
-                    d.Invoke(() => d.AnswerLogin(FormDriver.Login, FormDriver.Password, s.Server));
-                    d.Click("openDatabaseToolStripMenuItem");
+                    s.Reopen(d);
                     Assert.Empty(Boxes(d));
                     Assert.Equal(new[] { "10.1.0.1", "30010", "10.1.0.2", "30018" },
                         new[] { "t_LicenseIP1", "t_LicensePort1", "t_LicenseIP2", "t_LicensePort2" }.Select(b => Text(d, b)));

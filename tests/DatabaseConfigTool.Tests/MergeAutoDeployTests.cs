@@ -24,7 +24,7 @@ namespace DatabaseConfigTool.Tests
             {
                 d.Get<NumericUpDown>("numericGameEnd").Value = games;
                 d.Get<NumericUpDown>("numericGameBegin").Value = 1;
-                d.Get<TextBox>("t_path").Text = "C:" + dir.Replace('/', '\\');
+                d.Get<TextBox>("t_path").Text = CreateScriptTests.OnServer(dir);
             });
             d.Click("b_Autodeploy");
         }
@@ -75,12 +75,6 @@ namespace DatabaseConfigTool.Tests
                 var rows = Rows(d);
                 if (rows.Values.All(r => r[4] != null || r[3] != null && !r[3].Contains("%")) || DateTime.Now > until) return rows;
             }
-        }
-
-        static void Reopen(StandIn s, FormDriver d)
-        {
-            d.Invoke(() => d.AnswerLogin(FormDriver.Login, FormDriver.Password, s.Server));
-            d.Click("openDatabaseToolStripMenuItem");
         }
 
         public void Dispose()
@@ -136,7 +130,7 @@ namespace DatabaseConfigTool.Tests
                 s.Query("Game03", "insert into GUser values (9); insert into GUnit (UserUID, deleted) values (9, 0); insert into GItem default values; update FamilySet set CurrentNo = 1");
                 s.Query("Account", "insert into MUserUnitCount values (N'Game01', 1, 9)");
                 var before = Checks.Select(c => c.Split(':')).ToDictionary(c => c[0], c => new[] { Check(s, "Game01", c[0], c[1]), Check(s, "Game02", c[0], c[1]), Check(s, "Game03", c[0], c[1]) });
-                Reopen(s, d);
+                s.Reopen(d);
 
                 Merge(d, "Game01", "Game02", true, false);
                 Assert.Null(d.Box());
@@ -188,7 +182,7 @@ namespace DatabaseConfigTool.Tests
                 s.Query("Game03", "insert into GUnit (UserUID, deleted) values (1, 0); set identity_insert GItem on; insert into GItem (ItemUID) values (1)"
                     + string.Concat(Enumerable.Repeat("; insert into GItem (ItemUID) select ItemUID + (select count(*) from GItem) from GItem", 15)));
                 var check = Check(s, "Game02", "GUnit", "CK_GUnit_UnitUID");
-                Reopen(s, d);
+                s.Reopen(d);
 
                 Merge(d, "Game01", "Game02", true, false);
                 Assert.Equal("Difference!", d.CloseBox());

@@ -1,11 +1,10 @@
 // Jobs 6 to 9: Account and Game numbering, the union views and table info, on databases made by the scripts.
 using System;
-using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static DatabaseConfigTool.Tests.CreateScriptTests;
 
 namespace DatabaseConfigTool.Tests
 {
@@ -14,12 +13,11 @@ namespace DatabaseConfigTool.Tests
         /// <summary>Creates Account, Game01, Game02, Shop and Statistics through the Create tab, runs every script, reopens the database.</summary>
         static void MakeDatabases(StandIn s, FormDriver d)
         {
-            string dir = "/tmp/numbering_" + DateTime.Now.Ticks;
-            Directory.CreateDirectory(dir);
+            string dir = Folder();
             d.Do(() =>
             {
                 FormDriver.Show(d.Get<Control>("b_createDB"));
-                d.Get<TextBox>("t_path").Text = "C:" + dir.Replace('/', '\\');
+                d.Get<TextBox>("t_path").Text = OnServer(dir);
                 foreach (var c in new[] { "c_CreateRenbezo", "c_CreateRenbezoAnalysis", "c_CreateLimit" }) d.Get<CheckBox>(c).Checked = false;
                 d.Get<NumericUpDown>("numericGameEnd").Value = 2;
             });
@@ -27,17 +25,9 @@ namespace DatabaseConfigTool.Tests
             Assert.Null(d.Box());
             d.Click("b_scriptRefresh");
             d.Click("b_ExecuteAll");
-            var boxes = new List<string>();
-            while (d.Box() != null) boxes.Add(d.CloseBox());
-            Assert.All(boxes, b => Assert.Equal("Script executed.", b));
-            d.Invoke(() => d.AnswerLogin(FormDriver.Login, FormDriver.Password, s.Server));
-            d.Click("openDatabaseToolStripMenuItem");
+            Assert.All(Boxes(d), b => Assert.Equal("Script executed.", b));
+            s.Reopen(d);
             Assert.Null(d.Box());
-        }
-
-        static void Type(FormDriver d, string box, string text)
-        {
-            d.Do(() => { var c = d.Get<Control>(box); FormDriver.Show(c); c.Text = text; });
         }
 
         static void Pick(FormDriver d, string list, params string[] names)

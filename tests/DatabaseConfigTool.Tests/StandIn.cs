@@ -35,6 +35,13 @@ namespace DatabaseConfigTool.Tests
         /// <summary>Starts the program against this server, logged in as sa.</summary>
         public FormDriver Start() { return FormDriver.Start(FormDriver.Login, FormDriver.Password, Server); }
 
+        /// <summary>File > Open Database on the running program, logged in again as sa to this server.</summary>
+        public void Reopen(FormDriver d)
+        {
+            d.Invoke(() => d.AnswerLogin(FormDriver.Login, FormDriver.Password, Server));
+            d.Click("openDatabaseToolStripMenuItem");
+        }
+
         public DataTable Query(string database, string sql)
         {
             using (var cn = new SqlConnection("Data Source=" + Server + ";User ID=sa;Password=Passw0rd;Pooling=false;Initial Catalog=" + database))
