@@ -55,7 +55,7 @@ namespace DatabaseConfigTool
                 foreach (DataGridViewRow dbVer in this.dataGridView_dbVer.Rows)
                 {
                     if (dbVer.Cells["DatabaseName"].Value.ToString() == row.Cells["DBName"].Value.ToString() &&
-                                dbVer.Cells["History"].Value.ToString().IndexOf(row.Cells["Ver"].Value.ToString()) > 0)
+                                dbVer.Cells["History"].Value.ToString().IndexOf(row.Cells["Ver"].Value.ToString()) >= 0)
                     {
                         row.DefaultCellStyle.ForeColor = Color.FromArgb(0, 128, 0);
                     }
@@ -66,7 +66,7 @@ namespace DatabaseConfigTool
                         Match m = r.Match(dbVer.Cells["DatabaseName"].Value.ToString());
                         if (m.Success)
                         {
-                            if (dbVer.Cells["History"].Value.ToString().IndexOf(row.Cells["Ver"].Value.ToString()) > 0)
+                            if (dbVer.Cells["History"].Value.ToString().IndexOf(row.Cells["Ver"].Value.ToString()) >= 0)
                             {
                                 row.DefaultCellStyle.ForeColor = Color.FromArgb(row.DefaultCellStyle.ForeColor.R, 128, 0);
                             }
@@ -274,7 +274,7 @@ namespace DatabaseConfigTool
                     command.ExecuteNonQuery();
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Login";
-                    command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text);
+                    command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
                     command.Parameters["@ServerType"].Value = byte.Parse("2");
                     command.Parameters["@IP"].Value = t_LoginIP.Text;
                     command.Parameters["@Port1"].Value = int.Parse("20200");
@@ -288,7 +288,7 @@ namespace DatabaseConfigTool
                     command.ExecuteNonQuery();
 
                     command.Parameters["@Name"].Value = t_ServerName.Text;
-                    command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text);
+                    command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
                     command.Parameters["@ServerType"].Value = byte.Parse("3");
                     command.Parameters["@IP"].Value = t_GameIP.Text;
                     command.Parameters["@Port1"].Value = int.Parse("20300");
@@ -303,7 +303,7 @@ namespace DatabaseConfigTool
 
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Village";
-                    command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text);
+                    command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
                     command.Parameters["@ServerType"].Value = byte.Parse("4");
                     command.Parameters["@IP"].Value = t_VillageIP.Text;
                     command.Parameters["@Port1"].Value = int.Parse("20400");
@@ -317,7 +317,7 @@ namespace DatabaseConfigTool
                     command.ExecuteNonQuery();
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Chat";
-                    command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text);
+                    command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
                     command.Parameters["@ServerType"].Value = byte.Parse("5");
                     command.Parameters["@IP"].Value = t_ChatIP.Text;
                     command.Parameters["@Port1"].Value = int.Parse("20500");
@@ -331,7 +331,7 @@ namespace DatabaseConfigTool
                     command.ExecuteNonQuery();
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_DBAgent";
-                    command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text);
+                    command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
                     command.Parameters["@ServerType"].Value = byte.Parse("6");
                     command.Parameters["@IP"].Value = t_AgentIP.Text;
                     command.Parameters["@Port1"].Value = int.Parse("20600");
@@ -345,7 +345,7 @@ namespace DatabaseConfigTool
                     command.ExecuteNonQuery();
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Verify";
-                    command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text);
+                    command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
                     command.Parameters["@ServerType"].Value = byte.Parse("7");
                     command.Parameters["@IP"].Value = t_VerifyIP.Text;
                     command.Parameters["@Port1"].Value = int.Parse("20700");
@@ -546,7 +546,7 @@ namespace DatabaseConfigTool
                             break;
                         case "2":
                             command.Parameters["@Name"].Value = t_ServerName.Text + "_Login";
-                            command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text); ;
+                            command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text); ;
                             command.Parameters["@IP"].Value = t_LoginIP.Text;
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_LoginIPO.Text;
@@ -559,7 +559,7 @@ namespace DatabaseConfigTool
                             break;
                         case "3":
                             command.Parameters["@Name"].Value = t_ServerName.Text;
-                            command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text); ;
+                            command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text); ;
                             command.Parameters["@IP"].Value = t_GameIP.Text;
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_GameIPO.Text;
@@ -572,7 +572,7 @@ namespace DatabaseConfigTool
                             break;
                         case "4":
                             command.Parameters["@Name"].Value = t_ServerName.Text + "_Village";
-                            command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text); ;
+                            command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text); ;
                             command.Parameters["@IP"].Value = t_VillageIP.Text;
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_VillageIPO.Text;
@@ -585,7 +585,7 @@ namespace DatabaseConfigTool
                             break;
                         case "5":
                             command.Parameters["@Name"].Value = t_ServerName.Text + "_Chat";
-                            command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text); ;
+                            command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text); ;
                             command.Parameters["@IP"].Value = t_ChatIP.Text;
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_ChatIPO.Text;
@@ -598,7 +598,7 @@ namespace DatabaseConfigTool
                             break;
                         case "6":
                             command.Parameters["@Name"].Value = t_ServerName.Text + "_DBAgent";
-                            command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text); ;
+                            command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text); ;
                             command.Parameters["@IP"].Value = t_AgentIP.Text;
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_AgentIPO.Text;
@@ -611,7 +611,7 @@ namespace DatabaseConfigTool
                             break;
                         case "7":
                             command.Parameters["@Name"].Value = t_ServerName.Text + "_Verify";
-                            command.Parameters["@ServerSetID"].Value = byte.Parse(t_SetID.Text); ;
+                            command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text); ;
                             command.Parameters["@IP"].Value = t_VerifyIP.Text;
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_VerifyIPO.Text;

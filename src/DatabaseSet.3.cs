@@ -149,7 +149,7 @@ namespace DatabaseConfigTool
                 if (dataGridView_Script.CurrentRow.Cells["BeforeVer"].Value.GetType() != typeof(DBNull))
                     beforeVer = (string)dataGridView_Script.CurrentRow.Cells["BeforeVer"].Value;
                 string sqlScripts = (string)dataGridView_Script.CurrentRow.Cells["sqlScript"].Value;
-                sqlScripts = sqlScripts.Replace("\n", "\r\n");
+                sqlScripts = sqlScripts.Replace("\n", "\r\n") + "\r\nGO";
 
                 string currDatabaseName,currDatabaseVer,currDatabaseHistory;
                 int pos_a,pos_b;
@@ -403,6 +403,7 @@ namespace DatabaseConfigTool
             {
                 SetLog(ex.Message.ToString());
                 MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
             finally
             {
@@ -428,6 +429,7 @@ namespace DatabaseConfigTool
             {
                 SetLog(ex.Message.ToString());
                 MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
             finally
             {
@@ -454,6 +456,7 @@ namespace DatabaseConfigTool
             {
                 SetLog(ex.Message.ToString());
                 MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
             finally
             {
@@ -479,6 +482,7 @@ namespace DatabaseConfigTool
             {
                 SetLog(ex.Message.ToString());
                 MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
             finally
             {
@@ -601,6 +605,7 @@ namespace DatabaseConfigTool
             {
                 SetLog(ex.Message.ToString());
                 MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
             }
             finally
             {

@@ -28,7 +28,11 @@ namespace DatabaseConfigTool
             b_scriptRefresh_Click(sender, e);
 
 
-            if (listView_AllDB.Items.Count == 0) Enabled = true;
+            if (listView_AllDB.Items.Count == 0)
+            {
+                Program.IsAuto = false;
+                Enabled = true;
+            }
             else
             {
                 Application.DoEvents();

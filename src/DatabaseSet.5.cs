@@ -166,32 +166,42 @@ namespace DatabaseConfigTool
 			try
 			{
 				Connect.ChangeDatabase("Account");
+				tran = Connect.BeginTransaction();
 				SetLog("Drop v_FamilyInfo_Name_all");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_FamilyInfo_Name_all')\r\nDROP VIEW  v_FamilyInfo_Name_all", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GDeletedNickNameHistory_all");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GDeletedNickNameHistory_all')\r\nDROP VIEW  v_GDeletedNickNameHistory_all", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GQuests_Complete_All");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GQuests_Complete_All')\r\nDROP VIEW  v_GQuests_Complete_All", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GQuests_Complete_Repeat_all");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GQuests_Complete_Repeat_all')\r\nDROP VIEW  v_GQuests_Complete_Repeat_all", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GQuests_Repeat_All");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GQuests_Repeat_All')\r\nDROP VIEW  v_GQuests_Repeat_All ", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GSkill_All");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GSkill_All')\r\nDROP VIEW  v_GSkill_All ", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GSpirit_All");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GSpirit_All')\r\nDROP VIEW  v_GSpirit_All ", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GUnit_all");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GUnit_all')\r\nDROP VIEW  v_GUnit_all ", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Drop v_GUnitNickName_all");
 				command = new SqlCommand("IF EXISTS (SELECT * FROM sys.views WHERE name = 'v_GUnitNickName_all')\r\nDROP VIEW  v_GUnitNickName_all ", Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_FamilyInfo_Name_all");
 				string sql = "create view v_FamilyInfo_Name_all as ";
@@ -203,6 +213,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GDeletedNickNameHistory_all");
 				sql = "create view v_GDeletedNickNameHistory_all as ";
@@ -224,6 +235,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GQuests_Complete_All");
 				sql = "create view v_GQuests_Complete_All as ";
@@ -235,6 +247,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GQuests_Repeat_All");
 				sql = "create view v_GQuests_Repeat_All as ";
@@ -246,6 +259,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GSkill_All");
 				sql = "create view v_GSkill_All as ";
@@ -257,6 +271,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GSpirit_All");
 				sql = "create view v_GSpirit_All as ";
@@ -268,6 +283,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GUnit_all");
 				sql = "create view v_GUnit_all as ";
@@ -289,6 +305,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GUnitNickName_all");
 				sql = "create view v_GUnitNickName_all as ";
@@ -310,6 +327,7 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
 				SetLog("Create v_GQuests_Complete_Repeat_all");
 				sql = "create view v_GQuests_Complete_Repeat_all as ";
@@ -342,10 +360,16 @@ namespace DatabaseConfigTool
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
+				command.Transaction = tran;
 				command.ExecuteNonQuery();
+				tran.Commit();
 			}
 			catch (Exception ex)
 			{
+				if (tran != null && tran.Connection != null)
+				{
+					tran.Rollback();
+				}
 				SetLog(ex.Message.ToString());
 				MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
@@ -367,7 +391,7 @@ namespace DatabaseConfigTool
 						source = new BindingSource();
 						source.DataSource = GetData("declare @str varchar(max)\r\nset @str = 'set nocount on;' + char(13)\r\nset @str = @str + 'declare @space table (name varchar(255),row int,reserved varchar(20),data varchar(20),index_size varchar(20),unused varchar(20));' + char(13)\r\nselect @str = @str + 'insert into @space exec sp_spaceused ''' + name + ''';' + char(13) from sysobjects where xtype = 'u' and name not in('dtproperties','sysdiagrams')\r\nselect @str = @str + 'select * from @space '\r\nselect @str = @str + 'order by name;'\r\nexec (@str)");
 						dataGridView_tableInfo.DataSource = source;
-						dataGridView1.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
+						dataGridView_tableInfo.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
 					}
 					catch (Exception ex)
 					{

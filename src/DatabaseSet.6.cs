@@ -165,10 +165,10 @@ namespace DatabaseConfigTool
                     return;
                 }
 
-                fcmd.CommandText = "select 1 from sys.types where name = @typeName";
-                fcmd.Parameters.Clear();
-                fcmd.Parameters.AddWithValue("@typeName", fromDB + "_to_" + toDB + "_Step1");
-                Object obj = fcmd.ExecuteScalar();
+                tcmd.CommandText = "select 1 from sys.types where name = @typeName";
+                tcmd.Parameters.Clear();
+                tcmd.Parameters.AddWithValue("@typeName", fromDB + "_to_" + toDB);
+                Object obj = tcmd.ExecuteScalar();
                 if (obj != null && obj.GetType() != typeof(DBNull))
                 {
                     return;
@@ -176,8 +176,8 @@ namespace DatabaseConfigTool
                 Application.DoEvents();
                 fcn.InfoMessage += new SqlInfoMessageEventHandler(OnMergeMessage);
                 string commandText = @"
-declare @formDB     varchar(10)
-       ,@toDB       varchar(10)
+declare @formDB     varchar(128)
+       ,@toDB       varchar(128)
 declare @fromCheck  varchar(max)
        ,@toCheck    varchar(max)
        ,@newCheck   varchar(max)
@@ -217,6 +217,7 @@ select 'GUnitNickName'          ,'CK_GUnitNickName'
     begin
         set @i = @i + 1
         select @table = tables , @check = checks from @tmpTable where id = @i
+        select @fromCheck = null , @toCheck = null
         --得到来源库的check
         set @sqlStr = N'select @Check = definition from ' + @formDB + '.sys.check_constraints where parent_object_id = object_id(''' + @formDB + '.dbo.' + @table + ''') and name = ''' + @check + ''''
         exec sp_executesql @sqlStr , N'@Check varchar(max) OUTPUT' , @Check = @fromCheck OUTPUT
@@ -434,7 +435,7 @@ group by UserUID'
             }
             foreach (string s in IP.Split('.'))
             {
-                if (s.Length == 0 || s.Length > 3 || !IsNumeric(s) || int.Parse(s) > 254)
+                if (s.Length == 0 || s.Length > 3 || !IsNumeric(s) || int.Parse(s) > 255)
                 {
                     ShowStatus(InvalidDataStatus);
                     return false;

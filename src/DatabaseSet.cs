@@ -659,6 +659,7 @@ namespace DatabaseConfigTool
             if (!Directory.Exists(filePath + @"\bls\")) return;
             foreach (string blsFile in Directory.GetFiles(filePath + @"\bls\", "*.bls"))
             {
+                SQLScript = new SQLScripts();
                 string base64String = File.ReadAllText(blsFile);
 
                 if (base64String != null && base64String.Length > 0)

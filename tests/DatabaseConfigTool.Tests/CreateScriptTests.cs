@@ -68,6 +68,10 @@ namespace DatabaseConfigTool.Tests
                 using (var d = s.Start())
                 {
                     Type(d, "t_path", @"C:\tmp\no_such_folder_" + Path.GetFileName(dir));
+                    d.Click("b_Autodeploy");
+                    Assert.Null(d.Box());
+                    d.Click("b_AccountCommit");
+                    Assert.Equal(new[] { "Invalid data" }, Boxes(d));
                     d.Click("b_createDB");
                     Assert.Equal(new[] { "The folder does not exist." }, Boxes(d));
                     Assert.Empty(Listed(d));
@@ -108,7 +112,7 @@ namespace DatabaseConfigTool.Tests
         [Fact]
         public void ScriptsRunOnTheirDatabasesInVersionOrderOnce()
         {
-            string dir = Folder();
+            string dir = Folder(), bls = Path.Combine(FormDriver.Root, "bls", "test_0009.bls");
             try
             {
                 using (var s = new StandIn())
@@ -163,9 +167,18 @@ namespace DatabaseConfigTool.Tests
 
                     d.Click("b_scriptRefresh");
                     Assert.True(d.Invoke(() => grid.Rows.Cast<DataGridViewRow>().All(r => r.DefaultCellStyle.ForeColor == Color.FromArgb(0, 128, 0))));
+
+                    // A script whose last batch has no GO after it runs that batch too.
+                    File.WriteAllText(bls, Convert.ToBase64String(System.Text.Encoding.Unicode.GetBytes("<?xml version=\"1.0\"?><ArrayOfSQLScript><SQLScript><ver>0009</ver>"
+                        + "<dbName>Limit</dbName><sqlStr>CREATE TABLE [dbo].[LimitA] ([A] [int] NULL)\nGO\nCREATE TABLE [dbo].[LimitB] ([B] [int] NULL)</sqlStr>"
+                        + "<fileName>0009_Limit.sql</fileName></SQLScript></ArrayOfSQLScript>")));
+                    d.Click("b_scriptRefresh");
+                    Assert.Equal(new[] { "Script executed." }, Execute(d, "0009"));
+                    Assert.IsType<int>(s.Scalar("Limit", "select object_id('LimitA')"));
+                    Assert.IsType<int>(s.Scalar("Limit", "select object_id('LimitB')"));
                 }
             }
-            finally { Directory.Delete(dir, true); }
+            finally { Directory.Delete(dir, true); File.Delete(bls); }
         }
     }
 }

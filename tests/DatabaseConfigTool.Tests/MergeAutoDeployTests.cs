@@ -158,6 +158,13 @@ namespace DatabaseConfigTool.Tests
                 Assert.Contains("GUnit" + new string(' ', 20) + "OK!", log);
                 Assert.Contains("Delete 1 rows!", log);
 
+                // The same merge again does nothing; a check missing in the source leaves the target's as it is.
+                Merge(d, "Game01", "Game02", true, false);
+                Assert.Null(d.Box());
+                Assert.Equal(8, s.Scalar("Game02", "select CurrentNo from FamilySet"));
+                var skill = Check(s, "Game02", "GSkill", "CK_GSkill");
+                s.Query("Game03", "alter table GSkill drop constraint CK_GSkill");
+
                 Merge(d, "Game03", "Game02", false, true);
                 Assert.Null(d.Box());
                 rows = Rows(d);
@@ -166,6 +173,7 @@ namespace DatabaseConfigTool.Tests
                 Assert.Equal("0", rows["GSkill"][3]);
                 Assert.Equal(6, Count(s, "Game02", "GUnit"));
                 Assert.Equal(9, s.Scalar("Game02", "select CurrentNo from FamilySet"));
+                Assert.Equal(Flat(skill), Flat(Check(s, "Game02", "GSkill", "CK_GSkill")));
                 Assert.Equal(Flat(string.Join(" OR ", before["GUnit"][2], before["GUnit"][0], before["GUnit"][1])), Flat(Check(s, "Game02", "GUnit", "CK_GUnit_UnitUID")));
             }
         }

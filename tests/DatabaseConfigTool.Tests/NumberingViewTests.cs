@@ -175,6 +175,14 @@ namespace DatabaseConfigTool.Tests
                 d.Click("b_RefreshView");
                 Assert.Null(d.Box());
                 Assert.Equal(new[] { "Game01", "Game02" }, Selected(d));
+
+                // A database whose name does not end in two digits: the rebuild fails and the views stay as they were.
+                s.Query("master", "create database GameQA");
+                d.Click("b_Refresh");
+                Pick(d, "GameCheckList", "GameQA");
+                d.Click("b_Rebuild");
+                Assert.NotNull(d.CloseBox());
+                Assert.Equal(2, s.Query("Account", "select * from v_GUnit_all").Rows.Count);
             }
         }
 
