@@ -143,15 +143,17 @@ namespace DatabaseConfigTool.Tests
         /// <summary>Closes the message box that is up and returns its text; then waits for the UI as Do does.</summary>
         public string CloseBox()
         {
+            Form box = null;
             string text = Invoke(() =>
             {
-                var b = Boxes().LastOrDefault();
+                var b = box = Boxes().LastOrDefault();
                 if (b == null) return null;
                 b.BeginInvoke(new Action(() => b.Close()));
                 return Field<string>(b, "msgbox_text");
             });
             if (text == null) throw new InvalidOperationException("no message box is up");
-            Thread.Sleep(100);
+            // the window under the box takes no click until the box has gone (a slow machine can take longer than a moment)
+            for (int i = 0; i < 600 && Invoke(() => box.Visible); i++) Thread.Sleep(50);
             Settle();
             return text;
         }
