@@ -205,9 +205,8 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_FamilyInfo_Name_all");
 				string sql = "create view v_FamilyInfo_Name_all as ";
-				foreach (int selected in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int index = selected;
 					string name = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					sql = sql + "\r\nselect * from [" + name.Replace("]", "]]") + "].dbo.FamilyInfo";
 					sql += "\r\nunion all";
@@ -217,21 +216,11 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GDeletedNickNameHistory_all");
 				sql = "create view v_GDeletedNickNameHistory_all as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int j = num;
-					string dbName = GameCheckList.GetItemText(GameCheckList.Items[j]);
+					string dbName = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					int groupId = int.Parse(dbName.Substring(dbName.Length - 2));
-					string text = sql;
-					sql = string.Concat(new string[]
-					{
-						text,
-						"\r\nselect *,",
-						groupId.ToString(),
-						" GameGroupID from ",
-						"[" + dbName.Replace("]", "]]") + "]",
-						".dbo.GDeletedNickNameHistory"
-					});
+					sql = sql + "\r\nselect *," + groupId.ToString() + " GameGroupID from [" + dbName.Replace("]", "]]") + "].dbo.GDeletedNickNameHistory";
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
@@ -239,10 +228,9 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GQuests_Complete_All");
 				sql = "create view v_GQuests_Complete_All as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int k = num;
-					string name = GameCheckList.GetItemText(GameCheckList.Items[k]);
+					string name = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					sql = sql + "\r\nselect * from [" + name.Replace("]", "]]") + "].dbo.GQuests_Complete";
 					sql += "\r\nunion all";
 				}
@@ -251,10 +239,9 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GQuests_Repeat_All");
 				sql = "create view v_GQuests_Repeat_All as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int l = num;
-					string name = GameCheckList.GetItemText(GameCheckList.Items[l]);
+					string name = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					sql = sql + "\r\nselect * from [" + name.Replace("]", "]]") + "].dbo.GQuests_Repeat";
 					sql += "\r\nunion all";
 				}
@@ -263,10 +250,9 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GSkill_All");
 				sql = "create view v_GSkill_All as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int m = num;
-					string name = GameCheckList.GetItemText(GameCheckList.Items[m]);
+					string name = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					sql = sql + "\r\nselect * from [" + name.Replace("]", "]]") + "].dbo.GSkill";
 					sql += "\r\nunion all";
 				}
@@ -275,10 +261,9 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GSpirit_All");
 				sql = "create view v_GSpirit_All as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int index2 = num;
-					string name = GameCheckList.GetItemText(GameCheckList.Items[index2]);
+					string name = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					sql = sql + "\r\nselect * from [" + name.Replace("]", "]]") + "].dbo.GSpirit";
 					sql += "\r\nunion all";
 				}
@@ -287,21 +272,11 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GUnit_all");
 				sql = "create view v_GUnit_all as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int index3 = num;
-					string dbName = GameCheckList.GetItemText(GameCheckList.Items[index3]);
+					string dbName = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					int groupId = int.Parse(dbName.Substring(dbName.Length - 2));
-					string text = sql;
-					sql = string.Concat(new string[]
-					{
-						text,
-						"\r\nselect *,",
-						groupId.ToString(),
-						" GameGroupID from ",
-						"[" + dbName.Replace("]", "]]") + "]",
-						".dbo.GUnit"
-					});
+					sql = sql + "\r\nselect *," + groupId.ToString() + " GameGroupID from [" + dbName.Replace("]", "]]") + "].dbo.GUnit";
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
@@ -309,21 +284,11 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GUnitNickName_all");
 				sql = "create view v_GUnitNickName_all as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int index2 = num;
-					string dbName = GameCheckList.GetItemText(GameCheckList.Items[index2]);
+					string dbName = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					int groupId = int.Parse(dbName.Substring(dbName.Length - 2));
-					string text = sql;
-					sql = string.Concat(new string[]
-					{
-						text,
-						"\r\nselect *,",
-						groupId.ToString(),
-						" GameGroupID from ",
-						"[" + dbName.Replace("]", "]]") + "]",
-						".dbo.GUnitNickName"
-					});
+					sql = sql + "\r\nselect *," + groupId.ToString() + " GameGroupID from [" + dbName.Replace("]", "]]") + "].dbo.GUnitNickName";
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
@@ -331,32 +296,13 @@ namespace DatabaseConfigTool
 				command.ExecuteNonQuery();
 				SetLog("Create v_GQuests_Complete_Repeat_all");
 				sql = "create view v_GQuests_Complete_Repeat_all as ";
-				foreach (int num in GameCheckList.SelectedIndices)
+				foreach (int index in GameCheckList.SelectedIndices)
 				{
-					int i = num;
-					string dbName = GameCheckList.GetItemText(GameCheckList.Items[i]);
+					string dbName = GameCheckList.GetItemText(GameCheckList.Items[index]);
 					int groupId = int.Parse(dbName.Substring(dbName.Length - 2));
-					string text = sql;
-					sql = string.Concat(new string[]
-					{
-						text,
-						"\r\nselect *,",
-						groupId.ToString(),
-						" GameGroupID from ",
-						"[" + dbName.Replace("]", "]]") + "]",
-						".dbo.GQuests_Complete"
-					});
+					sql = sql + "\r\nselect *," + groupId.ToString() + " GameGroupID from [" + dbName.Replace("]", "]]") + "].dbo.GQuests_Complete";
 					sql += "\r\nunion all";
-					text = sql;
-					sql = string.Concat(new string[]
-					{
-						text,
-						"\r\nselect *,",
-						groupId.ToString(),
-						" GameGroupID from ",
-						"[" + dbName.Replace("]", "]]") + "]",
-						".dbo.GQuests_Repeat"
-					});
+					sql = sql + "\r\nselect *," + groupId.ToString() + " GameGroupID from [" + dbName.Replace("]", "]]") + "].dbo.GQuests_Repeat";
 					sql += "\r\nunion all";
 				}
 				command = new SqlCommand(sql.Substring(0, sql.Length - 10), Connect);
@@ -382,12 +328,12 @@ namespace DatabaseConfigTool
 		{
 			if (listView_DBList.FocusedItem != null)
 			{
-				string text = listView_DBList.FocusedItem.Text;
-				if (text != null && text != "")
+				string dbName = listView_DBList.FocusedItem.Text;
+				if (dbName != null && dbName != "")
 				{
 					try
 					{
-						connect.ChangeDatabase(text);
+						connect.ChangeDatabase(dbName);
 						source = new BindingSource();
 						source.DataSource = GetData("declare @str varchar(max)\r\nset @str = 'set nocount on;' + char(13)\r\nset @str = @str + 'declare @space table (name varchar(255),row int,reserved varchar(20),data varchar(20),index_size varchar(20),unused varchar(20));' + char(13)\r\nselect @str = @str + 'insert into @space exec sp_spaceused ''' + name + ''';' + char(13) from sysobjects where xtype = 'u' and name not in('dtproperties','sysdiagrams')\r\nselect @str = @str + 'select * from @space '\r\nselect @str = @str + 'order by name;'\r\nexec (@str)");
 						dataGridView_tableInfo.DataSource = source;
