@@ -419,10 +419,10 @@ namespace DatabaseConfigTool
                     Gamelist_SelectedValueChanged(Gamelist, EventArgs.Empty);
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -449,10 +449,10 @@ namespace DatabaseConfigTool
                     GameCheckList.DisplayMember = "name";
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -499,10 +499,10 @@ namespace DatabaseConfigTool
                     treeNode.Nodes.Add("NoExpand!", "");
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -535,10 +535,10 @@ namespace DatabaseConfigTool
                     t_LicensePort2.Text = ((int)reader["Port1"]).ToString();
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -559,10 +559,10 @@ namespace DatabaseConfigTool
                 bindingsource.DataSource = table;
                 dataGridView_License.DataSource = bindingsource;
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -621,10 +621,10 @@ namespace DatabaseConfigTool
                     }
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -738,10 +738,10 @@ namespace DatabaseConfigTool
                     dataGridView_dbVer.Rows[dataGridView_dbVer.RowCount - 1].Cells["DatabaseName"].Value = dbName;
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                SetLog(Exception.Message.ToString());
-                MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                SetLog(ex.Message.ToString());
+                MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             finally
             {
@@ -766,10 +766,10 @@ namespace DatabaseConfigTool
                     row.Cells["Version"].Value = ver;
                     row.Cells["History"].Value = historys;
                 }
-                catch (Exception Exception)
+                catch (Exception ex)
                 {
-                    SetLog(Exception.Message.ToString());
-                    MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    SetLog(ex.Message.ToString());
+                    MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
                 finally
                 {
@@ -800,10 +800,10 @@ WHERE
                     verTime = (String)command.ExecuteScalar();
                     row.Cells["ExecuteDate"].Value = verTime;
                 }
-                catch (Exception Exception)
+                catch (Exception ex)
                 {
-                    SetLog(Exception.Message.ToString());
-                    MessageBox.Show(Exception.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    SetLog(ex.Message.ToString());
+                    MessageBox.Show(ex.Message.ToString(), InvalidDataStatus.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
                 finally
                 {
