@@ -473,11 +473,9 @@ group by UserUID'
         }
         public void setTextChangedEvent(Control control)
         {
-            TextBox textBox = new TextBox();
-            StatusStrip ss = new StatusStrip();
             foreach (Control c in control.Controls)
             {
-                if (c.GetType() == textBox.GetType())
+                if (c.GetType() == typeof(TextBox))
                 {
                     ((TextBox)c).TextChanged += new EventHandler(Public_TextChanged);
                     ((TextBox)c).Tag = "";

@@ -505,7 +505,7 @@ namespace DatabaseConfigTool
             TreeNode currNode = e.Node;
             string parentPath = currNode.FullPath;
             if (currNode.FirstNode != null
-                && ((string)currNode.FirstNode.Name) == "NoExpand!")
+                && currNode.FirstNode.Name == "NoExpand!")
             {
                 currNode.Nodes.Clear();
                 try

@@ -261,12 +261,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Center";
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("1");
+                    command.Parameters["@ServerType"].Value = (byte)1;
                     command.Parameters["@IP"].Value = t_CenterIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20100");
-                    command.Parameters["@Port2"].Value = int.Parse("20101");
+                    command.Parameters["@Port1"].Value = 20100;
+                    command.Parameters["@Port2"].Value = 20101;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_CenterIPO.Text;
@@ -275,12 +275,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Login";
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("2");
+                    command.Parameters["@ServerType"].Value = (byte)2;
                     command.Parameters["@IP"].Value = t_LoginIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20200");
-                    command.Parameters["@Port2"].Value = int.Parse("20201");
+                    command.Parameters["@Port1"].Value = 20200;
+                    command.Parameters["@Port2"].Value = 20201;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_LoginIPO.Text;
@@ -289,12 +289,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text;
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("3");
+                    command.Parameters["@ServerType"].Value = (byte)3;
                     command.Parameters["@IP"].Value = t_GameIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20300");
-                    command.Parameters["@Port2"].Value = int.Parse("20301");
+                    command.Parameters["@Port1"].Value = 20300;
+                    command.Parameters["@Port2"].Value = 20301;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_GameIPO.Text;
@@ -304,12 +304,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Village";
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("4");
+                    command.Parameters["@ServerType"].Value = (byte)4;
                     command.Parameters["@IP"].Value = t_VillageIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20400");
-                    command.Parameters["@Port2"].Value = int.Parse("20401");
+                    command.Parameters["@Port1"].Value = 20400;
+                    command.Parameters["@Port2"].Value = 20401;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_VillageIPO.Text;
@@ -318,12 +318,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Chat";
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("5");
+                    command.Parameters["@ServerType"].Value = (byte)5;
                     command.Parameters["@IP"].Value = t_ChatIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20500");
-                    command.Parameters["@Port2"].Value = int.Parse("20501");
+                    command.Parameters["@Port1"].Value = 20500;
+                    command.Parameters["@Port2"].Value = 20501;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_ChatIPO.Text;
@@ -332,12 +332,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_DBAgent";
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("6");
+                    command.Parameters["@ServerType"].Value = (byte)6;
                     command.Parameters["@IP"].Value = t_AgentIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20600");
-                    command.Parameters["@Port2"].Value = int.Parse("20601");
+                    command.Parameters["@Port1"].Value = 20600;
+                    command.Parameters["@Port2"].Value = 20601;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_AgentIPO.Text;
@@ -346,12 +346,12 @@ namespace DatabaseConfigTool
 
                     command.Parameters["@Name"].Value = t_ServerName.Text + "_Verify";
                     command.Parameters["@ServerSetID"].Value = int.Parse(t_SetID.Text);
-                    command.Parameters["@ServerType"].Value = byte.Parse("7");
+                    command.Parameters["@ServerType"].Value = (byte)7;
                     command.Parameters["@IP"].Value = t_VerifyIP.Text;
-                    command.Parameters["@Port1"].Value = int.Parse("20700");
-                    command.Parameters["@Port2"].Value = int.Parse("20701");
+                    command.Parameters["@Port1"].Value = 20700;
+                    command.Parameters["@Port2"].Value = 20701;
                     command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
-                    command.Parameters["@ConcurrentUser"].Value = int.Parse("0");
+                    command.Parameters["@ConcurrentUser"].Value = 0;
                     command.Parameters["@Enable"].Value = false;
                     command.Parameters["@DBName"].Value = "";
                     command.Parameters["@OutIP"].Value = t_VerifyIPO.Text;
@@ -538,9 +538,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_CenterIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("1");
-                            command.Parameters["@Port1"].Value = int.Parse("20100");
-                            command.Parameters["@Port2"].Value = int.Parse("20101");
+                            command.Parameters["@ServerType"].Value = (byte)1;
+                            command.Parameters["@Port1"].Value = 20100;
+                            command.Parameters["@Port2"].Value = 20101;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
@@ -551,9 +551,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_LoginIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("2");
-                            command.Parameters["@Port1"].Value = int.Parse("20200");
-                            command.Parameters["@Port2"].Value = int.Parse("20201");
+                            command.Parameters["@ServerType"].Value = (byte)2;
+                            command.Parameters["@Port1"].Value = 20200;
+                            command.Parameters["@Port2"].Value = 20201;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
@@ -564,9 +564,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_GameIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("3");
-                            command.Parameters["@Port1"].Value = int.Parse("20300");
-                            command.Parameters["@Port2"].Value = int.Parse("20301");
+                            command.Parameters["@ServerType"].Value = (byte)3;
+                            command.Parameters["@Port1"].Value = 20300;
+                            command.Parameters["@Port2"].Value = 20301;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
@@ -577,9 +577,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_VillageIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("4");
-                            command.Parameters["@Port1"].Value = int.Parse("20400");
-                            command.Parameters["@Port2"].Value = int.Parse("20401");
+                            command.Parameters["@ServerType"].Value = (byte)4;
+                            command.Parameters["@Port1"].Value = 20400;
+                            command.Parameters["@Port2"].Value = 20401;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
@@ -590,9 +590,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_ChatIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("5");
-                            command.Parameters["@Port1"].Value = int.Parse("20500");
-                            command.Parameters["@Port2"].Value = int.Parse("20501");
+                            command.Parameters["@ServerType"].Value = (byte)5;
+                            command.Parameters["@Port1"].Value = 20500;
+                            command.Parameters["@Port2"].Value = 20501;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
@@ -603,9 +603,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_AgentIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("6");
-                            command.Parameters["@Port1"].Value = int.Parse("20600");
-                            command.Parameters["@Port2"].Value = int.Parse("20601");
+                            command.Parameters["@ServerType"].Value = (byte)6;
+                            command.Parameters["@Port1"].Value = 20600;
+                            command.Parameters["@Port2"].Value = 20601;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
@@ -616,9 +616,9 @@ namespace DatabaseConfigTool
                             command.Parameters["@MaxConcurrentUser"].Value = int.Parse(t_MaxUser.Text);
                             command.Parameters["@OutIP"].Value = t_VerifyIPO.Text;
                             command.Parameters["UID"].Value = (int)row.Cells["UID"].Value;
-                            command.Parameters["@ServerType"].Value = byte.Parse("7");
-                            command.Parameters["@Port1"].Value = int.Parse("20700");
-                            command.Parameters["@Port2"].Value = int.Parse("20701");
+                            command.Parameters["@ServerType"].Value = (byte)7;
+                            command.Parameters["@Port1"].Value = 20700;
+                            command.Parameters["@Port2"].Value = 20701;
                             command.Prepare();
                             command.ExecuteNonQuery();
                             break;
