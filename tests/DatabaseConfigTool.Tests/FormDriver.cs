@@ -152,8 +152,13 @@ namespace DatabaseConfigTool.Tests
                 return Field<string>(b, "msgbox_text");
             });
             if (text == null) throw new InvalidOperationException("no message box is up");
-            // the window under the box takes no click until the box has gone (a slow machine can take longer than a moment)
-            for (int i = 0; i < 600 && Invoke(() => box.Visible); i++) Thread.Sleep(50);
+            // the window under the box takes no click until the box has gone (a slow machine can take longer than a moment);
+            // Mono at times drops the first Close and the box stays up, so it is asked again each second
+            for (int i = 1; i <= 600 && Invoke(() => box.Visible); i++)
+            {
+                Thread.Sleep(50);
+                if (i % 20 == 0) Invoke(() => box.BeginInvoke(new Action(() => box.Close())));
+            }
             Settle();
             return text;
         }
