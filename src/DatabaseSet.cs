@@ -639,7 +639,7 @@ namespace DatabaseConfigTool
         /// </summary>
         private void InitializeScriptFiles()
         {
-            SQLScripts SQLScript = new SQLScripts();
+            SQLScripts SQLScript;
             BindingSource bdSource = new BindingSource();
             DataTable scriptTable = new DataTable();
             scriptTable.Columns.Add("FileName");
