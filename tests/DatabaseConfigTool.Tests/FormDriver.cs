@@ -144,20 +144,14 @@ namespace DatabaseConfigTool.Tests
         public string CloseBox()
         {
             Form box = null;
-            string text = Invoke(() =>
-            {
-                var b = box = Boxes().LastOrDefault();
-                if (b == null) return null;
-                b.BeginInvoke(new Action(() => b.Close()));
-                return Field<string>(b, "msgbox_text");
-            });
+            string text = Invoke(() => { box = Boxes().LastOrDefault(); return box == null ? null : Field<string>(box, "msgbox_text"); });
             if (text == null) throw new InvalidOperationException("no message box is up");
             // the window under the box takes no click until the box has gone (a slow machine can take longer than a moment);
-            // Mono at times drops the first Close and the box stays up, so it is asked again each second
-            for (int i = 1; i <= 600 && Invoke(() => box.Visible); i++)
+            // Mono at times drops a Close and the box stays up, so it is asked again each second
+            for (int i = 0; i < 600 && Invoke(() => box.Visible); i++)
             {
-                Thread.Sleep(50);
                 if (i % 20 == 0) Invoke(() => box.BeginInvoke(new Action(() => box.Close())));
+                Thread.Sleep(50);
             }
             Settle();
             return text;
